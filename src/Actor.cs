@@ -993,7 +993,7 @@ namespace BradaDex
 
             float pitchDeg = 90 + (playerPos.Y - (GameManager.GetGroundLevel() - offset)) * 5;
 
-            SetRotation(mUniqueID * RenroTro.DEG2RAD, pitchDeg * RenroTro.DEG2RAD, 0);
+            SetRotation(mUniqueID * RenroTro.DegToRad, pitchDeg * RenroTro.DegToRad, 0);
 
             CreateWorldMatrix(playerPos);
         }

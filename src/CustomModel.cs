@@ -34,9 +34,9 @@ namespace BradaDex
             /// </summary>
             public static VertexElement[] VertexElements = new VertexElement[]
                 {
-                    new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-                    new VertexElement(0, 12, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
-                    new VertexElement(0, 24, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0)
+                    new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+                    new VertexElement(12, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
+                    new VertexElement(24, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0)
                 };
         }
 
@@ -77,8 +77,7 @@ namespace BradaDex
         /// </summary>
         public void BeginCreateNewMesh()
         {
-            GraphicsDevice device = Globals.gGraphicsDeviceManager.GraphicsDevice;
-            mVertexDeclaration = new VertexDeclaration(device, CustomVertex.VertexElements);
+            mVertexDeclaration = new VertexDeclaration(CustomVertex.VertexElements);
             mBytesPerVertex = CustomVertex.SizeInBytes;
             mCreatingMesh = true;
         }
@@ -129,16 +128,16 @@ namespace BradaDex
 
             mVertexBuffer = new VertexBuffer(
                 device, 
-                mBytesPerVertex * mVertices.Count, 
+                mVertexDeclaration, mVertices.Count, 
                 BufferUsage.WriteOnly);
             mVertexBuffer.SetData<CustomVertex>(mVertices.ToArray());
             mNumVertices = mVertices.Count;
 
             mIndexBuffer = new IndexBuffer(
                 device,
-                sizeof(short) * mIndices.Count,
-                BufferUsage.WriteOnly,
-                IndexElementSize.SixteenBits);
+                IndexElementSize.SixteenBits,
+                mIndices.Count,
+                BufferUsage.WriteOnly);
             mIndexBuffer.SetData<short>(mIndices.ToArray());
             mNumTriangles = mIndices.Count / 3;            
 
@@ -153,8 +152,7 @@ namespace BradaDex
         public void SetupForRender()
         {
             GraphicsDevice device = Globals.gGraphicsDeviceManager.GraphicsDevice;
-            device.VertexDeclaration = mVertexDeclaration;
-            device.Vertices[0].SetSource(mVertexBuffer, 0, mBytesPerVertex);
+            device.SetVertexBuffer(mVertexBuffer);
             device.Indices = mIndexBuffer;
 
         }

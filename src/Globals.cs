@@ -37,6 +37,20 @@ namespace BradaDex
         /// </summary>
         public static int gScreenWidth;
         public static int gScreenHeight;
+
+        /// <summary>
+        /// The sides an actor can be pushed out of another on; NUM_DIRECTIONS must stay last.
+        /// </summary>
+        public enum CollisionDir
+        {
+            Y_POS,
+            Y_NEG,
+            X_POS,
+            X_NEG,
+            Z_POS,
+            Z_NEG,
+            NUM_DIRECTIONS
+        }
         
         public Globals()
         {

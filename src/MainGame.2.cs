@@ -5,12 +5,10 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using GameTools;
 #endregion
 
 namespace BradaDex
@@ -591,20 +589,20 @@ namespace BradaDex
             PresentationParameters pp = device.PresentationParameters;
             // This format is shared by the depth map and the broad shadow map so that both store
             // depth the same way.
-            SurfaceFormat format = SurfaceFormat.Bgra1010102;
+            SurfaceFormat format = SurfaceFormat.Rgba1010102;
 
             // Both screen-sized targets copy the back buffer's size and multisampling. If the back
             // buffer size changes, these targets no longer match it and would have to be created
             // again.
-            TextureManager.sColorMap = new RenderTarget2D(device, pp.BackBufferWidth, pp.BackBufferHeight, 1,
+            TextureManager.sColorMap = new RenderTarget2D(device, pp.BackBufferWidth, pp.BackBufferHeight, false,
                     SurfaceFormat.Color,
-                    pp.MultiSampleType,
-                    pp.MultiSampleQuality);
+                    DepthFormat.Depth24Stencil8, pp.MultiSampleCount,
+                    RenderTargetUsage.DiscardContents);
 
-            TextureManager.sDepthMap = new RenderTarget2D(device, pp.BackBufferWidth, pp.BackBufferHeight, 1,
+            TextureManager.sDepthMap = new RenderTarget2D(device, pp.BackBufferWidth, pp.BackBufferHeight, false,
                     format,
-                    pp.MultiSampleType,
-                    pp.MultiSampleQuality);
+                    DepthFormat.Depth24Stencil8, pp.MultiSampleCount,
+                    RenderTargetUsage.DiscardContents);
 
             // The broad shadow map is a square of 1024 by 1024 with near and far clips of 500 and
             // 3000. It has a 90-degree field of view and its own depth buffer, because the back
@@ -612,11 +610,11 @@ namespace BradaDex
             int shadowSize = 1024;
             Vector4 clips = new Vector4(500, 3000, 0, 0);
             float shadowFOV = 90.0f;
-            // The render target and the depth-stencil buffer must have the same size and
-            // multisampling, or the device cannot bind them together.
+            // The render target owns its depth-stencil buffer, of the same size and
+            // multisampling, so the device always binds them together.
             TextureManager.sBroadShadowMap.Setup(shadowSize, shadowSize, clips, shadowFOV,
-                new RenderTarget2D(device, shadowSize, shadowSize, 1, format, pp.MultiSampleType, pp.MultiSampleQuality),
-                new DepthStencilBuffer(device, shadowSize, shadowSize, DepthFormat.Depth24Stencil8, pp.MultiSampleType, pp.MultiSampleQuality));
+                new RenderTarget2D(device, shadowSize, shadowSize, false, format, DepthFormat.Depth24Stencil8, pp.MultiSampleCount, RenderTargetUsage.DiscardContents),
+                DepthFormat.Depth24Stencil8);
 
             // Load all of the sounds
             for (int i=0; i < soundNames.Length-1; i++)

@@ -109,7 +109,7 @@ namespace BradaDex
                                 // the two star types at random.
                                 Actor ballActor = mActorManager.AddActor(RenroTro.GetRand(2) == 1 ? ActorManager.ActorType.star : ActorManager.ActorType.star2, poopPos, Vector3.Zero, poopzize);
 
-                                ballActor.SetSound(SoundManager.SoundType.sound_poop, 4);
+                                ballActor.SetSound((int)SoundManager.SoundType.sound_poop, 4);
                                 ballActor.mColor = GetRandomColor();
                                 // The ball is created overlapping the player, so its collision is
                                 // delayed.
@@ -322,23 +322,22 @@ namespace BradaDex
 
         void UpdateDepthMap(RenderTarget2D depthMap)
         {
-            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(0, depthMap);
+            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(depthMap);
 
             // The depth target is cleared to white and depth 1, meaning "far" wherever no actor is
             // drawn.
             base.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 1.0f, 0);
 
-            mGraphicsDeviceManager.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            mGraphicsDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
+            mGraphicsDeviceManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             mMainEffectView.SetValue(mCamera.mViewMatrix);
             mMainEffectProjection.SetValue(mCamera.mProjectionMatrix);
 
             mMainEffect.CurrentTechnique = mMainEffect.Techniques["Depth"];
 
-            // All 49 model types are walked. Custom models bind their buffers once per type, and
+            // All model types are walked. Custom models bind their buffers once per type, and
             // each actor only changes its world matrix and texture.
-            for (int modelType = 0; modelType < 49; modelType++)
+            for (int modelType = 0; modelType < (int)ModelManager.ModelType.Count; modelType++)
             {
                 Model model = mModelManager.mModels[modelType].mModel;
 
@@ -350,11 +349,8 @@ namespace BradaDex
 
                     cModel.SetupForRender();
 
-                    // The pass stays open for every actor of this type. That is why CommitChanges
-                    // is needed after each parameter change, before the draw.
-                    mMainEffect.Begin();
+                    // The pass is applied again after each parameter change, before the draw.
                     EffectPass pass = mMainEffect.CurrentTechnique.Passes[0];
-                    pass.Begin();
 
                     foreach (Actor actor in actors)
                     {
@@ -363,13 +359,10 @@ namespace BradaDex
                         {
                             mMainEffectWorld.SetValue(actor.GetRenderTransform());
                             mMainEffectTexture.SetValue((Texture2D)mTextureManager.mTextures[(int)actor.GetTextureType()]);
-                            mMainEffect.CommitChanges();
+                            pass.Apply();
                             cModel.Draw();
                         }
                     }
-
-                    pass.End();
-                    mMainEffect.End();
                 }
                 else
                 {
@@ -389,7 +382,7 @@ namespace BradaDex
                 }
             }
 
-            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(0, null);
+            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(null);
         }
         
         void DrawScreen()
@@ -397,7 +390,7 @@ namespace BradaDex
             // The order is shadow map, then depth map, then colour map, then composite. The
             // composite samples the depth and colour targets filled just before it, and the
             // overlay and HUD go on top.
-            mGraphicsDeviceManager.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.Less;
+            mGraphicsDeviceManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             mMainEffectShadowStrength.SetValue(DEFAULT_SHADOW_STRENGTH);
             mMainEffectTime.SetValue((float)mGamePhysicsTime);
@@ -426,14 +419,137 @@ namespace BradaDex
         
         void UpdateColorMap(RenderTarget2D colorMap)
         {
-            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(0, colorMap);
+            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(colorMap);
 
             // Only colour is cleared here; depth is not cleared in this method.
             base.GraphicsDevice.Clear(ClearOptions.Target, GameManager.GetCurrentLevelData().mClearColor, 1.0f, 0);
 
             DrawActors();
 
-            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(0, null);
+            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(null);
+        }
+
+        /// <summary>
+        /// Draws the shadow casters into the map from its own camera, then hands the map, that
+        /// camera and its clips to the effect.
+        /// </summary>
+        void UpdateShadowMap(TextureManager.ShadowMap shadowMap)
+        {
+            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(shadowMap.Map);
+            base.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 1.0f, 0);
+
+            mMainEffectView.SetValue(shadowMap.Camera.mViewMatrix);
+            mMainEffectProjection.SetValue(shadowMap.Camera.mProjectionMatrix);
+            mMainEffect.CurrentTechnique = mMainEffect.Techniques["Depth"];
+
+            for (int modelType = 0; modelType < (int)ModelManager.ModelType.Count; modelType++)
+            {
+                foreach (Actor actor in mActorManager.GetActors((ModelManager.ModelType)modelType))
+                {
+                    // CastsShadow is false for free actors.
+                    if (actor.CastsShadow())
+                    {
+                        DrawActorModel(actor);
+                    }
+                }
+            }
+
+            mGraphicsDeviceManager.GraphicsDevice.SetRenderTarget(null);
+
+            mMainEffectBroadShadowMap.SetValue(shadowMap.Map);
+            mMainEffectBroadShadowView.SetValue(shadowMap.Camera.mViewMatrix);
+            mMainEffectBroadShadowProjection.SetValue(shadowMap.Camera.mProjectionMatrix);
+            mMainEffectBroadShadowMapClips.SetValue(shadowMap.Clips);
+        }
+
+        /// <summary>
+        /// Draws the sky plane, then every actor with the main camera: the opaque ones first, then
+        /// the alpha-sorted ones blended over them.
+        /// </summary>
+        void DrawActors()
+        {
+            DrawSkyPlane();
+
+            GraphicsDevice device = mGraphicsDeviceManager.GraphicsDevice;
+            mMainEffectView.SetValue(mCamera.mViewMatrix);
+            mMainEffectProjection.SetValue(mCamera.mProjectionMatrix);
+            mMainEffectLightPosition.SetValue(GameManager.GetCurrentLevelData().GetLightPosition());
+
+            device.DepthStencilState = DepthStencilState.Default;
+            device.BlendState = BlendState.Opaque;
+            DrawActors(false);
+
+            device.DepthStencilState = DepthStencilState.DepthRead;
+            device.BlendState = BlendState.AlphaBlend;
+            DrawActors(true);
+        }
+
+        void DrawActors(bool alphaSort)
+        {
+            for (int modelType = 0; modelType < (int)ModelManager.ModelType.Count; modelType++)
+            {
+                foreach (Actor actor in mActorManager.GetActors((ModelManager.ModelType)modelType))
+                {
+                    if (!actor.IsFree() && actor.GetAlphaSort() == alphaSort)
+                    {
+                        DrawActor(actor);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Draws one actor on its own with the given camera and light, as the HUD does.
+        /// </summary>
+        void DrawActorUnbatched(Actor actor, Matrix view, Matrix projection, Vector3 lightPosition)
+        {
+            mMainEffectView.SetValue(view);
+            mMainEffectProjection.SetValue(projection);
+            mMainEffectLightPosition.SetValue(lightPosition);
+            mGraphicsDeviceManager.GraphicsDevice.BlendState = BlendState.AlphaBlend;
+
+            DrawActor(actor);
+        }
+
+        /// <summary>
+        /// The technique is the actor's material, unless the level overrides the render style.
+        /// </summary>
+        void DrawActor(Actor actor)
+        {
+            MaterialManager.MaterialID material = GameManager.GetOverrideRenderStyle();
+            if (material == MaterialManager.MaterialID.None)
+            {
+                material = actor.GetMaterial();
+            }
+
+            mMainEffect.CurrentTechnique = mMainEffect.Techniques[MaterialManager.GetName(material)];
+            mMainEffectDiffuseColor.SetValue(actor.mColor.ToVector4());
+            mMainEffectSpecular.SetValue(actor.GetShininess());
+            mMainEffectVelvet.SetValue(actor.GetVelvet());
+            mMainEffectBillboardBoost.SetValue(actor.GetBillboardBoost());
+
+            DrawActorModel(actor);
+        }
+
+        void DrawActorModel(Actor actor)
+        {
+            mMainEffectWorld.SetValue(actor.GetRenderTransform());
+            mMainEffectTexture.SetValue(mTextureManager.mTextures[(int)actor.GetTextureType()]);
+
+            if (ModelManager.IsCustomModel(actor.GetModelType()))
+            {
+                CustomModel model = ModelManager.GetCustomModel(actor.GetModelType());
+                model.SetupForRender();
+                mMainEffect.CurrentTechnique.Passes[0].Apply();
+                model.Draw();
+            }
+            else
+            {
+                foreach (ModelMesh mesh in mModelManager.GetModel(actor.GetModelType()).mModel.Meshes)
+                {
+                    mesh.Draw();
+                }
+            }
         }
 
         void PostMessage(string message)
@@ -450,17 +566,13 @@ namespace BradaDex
 
             CustomModel.GetFullScreenQuad().SetupForRender();
 
-            mMainEffectDepthMap.SetValue(TextureManager.sDepthMap.GetTexture());
-            mMainEffectTexture.SetValue(TextureManager.sColorMap.GetTexture());
+            mMainEffectDepthMap.SetValue(TextureManager.sDepthMap);
+            mMainEffectTexture.SetValue(TextureManager.sColorMap);
 
             mMainEffect.CurrentTechnique = mMainEffect.Techniques["FinalComposite"];
-            mMainEffect.Begin();
-            mMainEffect.CurrentTechnique.Passes[0].Begin();
+            mMainEffect.CurrentTechnique.Passes[0].Apply();
 
             CustomModel.GetFullScreenQuad().Draw();
-
-            mMainEffect.CurrentTechnique.Passes[0].End();
-            mMainEffect.End();
         }
         
         void DrawHUD()
@@ -469,8 +581,7 @@ namespace BradaDex
             // are never hidden by the scene.
             base.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Vector4.Zero, 1.0f, 0);
 
-            mGraphicsDeviceManager.GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
-            mGraphicsDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = false;
+            mGraphicsDeviceManager.GraphicsDevice.DepthStencilState = DepthStencilState.None;
 
             switch (GameManager.GetGameState())
             {
@@ -556,7 +667,7 @@ namespace BradaDex
             Rectangle fullScreenRectangle = new Rectangle(drawSize, drawSize, drawSize, drawSize);
 
             mSpriteBatch.Begin();
-            mSpriteBatch.Draw(TextureManager.sDepthMap.GetTexture(), fullScreenRectangle, Color.White);
+            mSpriteBatch.Draw(TextureManager.sDepthMap, fullScreenRectangle, Color.White);
             mSpriteBatch.End();
         }
         
@@ -566,7 +677,7 @@ namespace BradaDex
             Rectangle fullScreenRectangle = new Rectangle(0, drawSize, drawSize, drawSize);
 
             mSpriteBatch.Begin();
-            mSpriteBatch.Draw(TextureManager.sBroadShadowMap.Map.GetTexture(), fullScreenRectangle, Color.White);
+            mSpriteBatch.Draw(TextureManager.sBroadShadowMap.Map, fullScreenRectangle, Color.White);
             mSpriteBatch.End();
         }
 
@@ -585,7 +696,7 @@ namespace BradaDex
                 // tint as well.
                 if (underWater)
                 {
-                    int waterTexture = (int)BradaDex.Texture.tile_blue;
+                    int waterTexture = (int)TextureManager.TextureType.white;
                     Color waterColor = Color.SkyBlue;
                     waterColor.A = 196;
                     mSpriteBatch.Draw(mTextureManager.mTextures[waterTexture], fullScreenRectangle, waterColor);
@@ -593,7 +704,7 @@ namespace BradaDex
 
                 if (hasFade)
                 {
-                    int fadeTexture = (int)BradaDex.Texture.tile_blue;
+                    int fadeTexture = (int)TextureManager.TextureType.white;
                     Color fadeColor = new Color(mFadeColor, mFadeAlpha);
                     mSpriteBatch.Draw(mTextureManager.mTextures[fadeTexture], fullScreenRectangle, fadeColor);
                 }
@@ -772,7 +883,7 @@ namespace BradaDex
                 int drawNum = remScore / numTensPlaces;
                 remScore -= drawNum*numTensPlaces;
 
-                mSpriteBatch.Draw(mTextureManager.mTextures[(int)Texture.nums_00 + drawNum], destRect, Color.White);
+                mSpriteBatch.Draw(mTextureManager.mTextures[(int)TextureManager.TextureType.text_0 + drawNum], destRect, Color.White);
                 destRect.X += w;
 
                 // The loop ends after the units digit.
@@ -807,16 +918,16 @@ namespace BradaDex
 
             mSpriteBatch.Begin();
 
-            mSpriteBatch.Draw(mTextureManager.mTextures[(int)Texture.nums_00 + minutes], destRect, Color.White);
+            mSpriteBatch.Draw(mTextureManager.mTextures[(int)TextureManager.TextureType.text_0 + minutes], destRect, Color.White);
             destRect.X += w;
             
-            mSpriteBatch.Draw(mTextureManager.mTextures[(int)Texture.num_colon], destRect, Color.White);
+            mSpriteBatch.Draw(mTextureManager.mTextures[(int)TextureManager.TextureType.colon], destRect, Color.White);
             destRect.X += w;
             
-            mSpriteBatch.Draw(mTextureManager.mTextures[(int)Texture.nums_00 + tensOfSeconds], destRect, Color.White);
+            mSpriteBatch.Draw(mTextureManager.mTextures[(int)TextureManager.TextureType.text_0 + tensOfSeconds], destRect, Color.White);
             destRect.X += w;
             
-            mSpriteBatch.Draw(mTextureManager.mTextures[(int)Texture.nums_00 + seconds], destRect, Color.White);
+            mSpriteBatch.Draw(mTextureManager.mTextures[(int)TextureManager.TextureType.text_0 + seconds], destRect, Color.White);
             destRect.X += w;
 
             mSpriteBatch.End();

@@ -102,6 +102,11 @@ namespace BradaDex
 
         const float MEDIA_PLAYER_VOLUME = 0.2f;
 
+        // The title-safe area, set with the back buffer size in PrepareDeviceSettings.
+        static Rectangle sSafeRect;
+
+        static Color BRONZE_COLOR = new Color(205, 127, 50);
+
         #endregion
 
         public MainGame() : base()
@@ -110,7 +115,7 @@ namespace BradaDex
             Content.RootDirectory = "Content";
 
             mMenuManager = new MenuManager();
-            mActorManager = new ActorManager((int)Actor.ActorType.Count);
+            mActorManager = new ActorManager((int)ActorManager.ActorType.Count);
             mActorSpawnManager = new ActorSpawnManager();
             mModelManager = new ModelManager();
             mTextureManager = new TextureManager();
@@ -125,17 +130,13 @@ namespace BradaDex
         private void PrepareDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
         {
             PresentationParameters presentParams = e.GraphicsDeviceInformation.PresentationParameters;
-            // With four samples requested, quality level 0 is the one level every device that
-            // supports four samples offers.
-            presentParams.MultiSampleQuality = 0;
-            presentParams.MultiSampleType = MultiSampleType.FourSamples;
+            presentParams.MultiSampleCount = 4;
             // The back buffer is forced to 1280x720 whatever the display reports, so the camera
             // aspect ratio read in Initialize comes out at 16:9.
             presentParams.BackBufferWidth = 1280;
             presentParams.BackBufferHeight = 720;
-            presentParams.BackBufferFormat = SurfaceFormat.Bgr32;
-            presentParams.AutoDepthStencilFormat = DepthFormat.Depth24Stencil8Single;
-            presentParams.EnableAutoDepthStencil = true;
+            presentParams.BackBufferFormat = SurfaceFormat.Color;
+            presentParams.DepthStencilFormat = DepthFormat.Depth24Stencil8;
 
             // The safe area is the inner 80% of the back buffer.
             sSafeRect.X = (int)(0.1f * presentParams.BackBufferWidth);
@@ -187,11 +188,13 @@ namespace BradaDex
             // Prepare the different level descriptions.
             InitializeLevelData();
 
-            // Play Background Music.
-            PlayMusic(themeSong);
             // LoadLevel needs mLevelDatas filled by InitializeLevelData, or the array slot read
             // there is still null.
             LoadLevel(LevelID.Selection);
+
+            // Play Background Music. The theme replaces the selection map's own song under the
+            // title menu.
+            PlayMusic(themeSong);
 
             // The menu is launched after the selection level is loaded, so the game state ends as
             // Menu rather than whatever the level setup chose.
@@ -474,6 +477,9 @@ namespace BradaDex
             LevelData levelData = this.mLevelDatas[(int)this.mCurrentLevelID];
 
             GameManager.Setup(this.mCurrentLevelID, levelData);
+
+            // Each level plays its own song; one without a song (Random) gets a random one.
+            PlayMusic(levelData.GetSongName() != null ? levelData.GetSongName() : GetRandomSongName());
 
             // Set up any static actors and return the item goal count.
             int itemGoalCount = this.SetupActors();

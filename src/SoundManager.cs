@@ -126,7 +126,13 @@ namespace BradaDex
             woof3,
             woof4,
             woof5,
-            Count
+            Count,
+
+            // The countdown plays n0..n10, the six win sounds are laugh0..laugh5 and the four
+            // dropped-ball sounds groan0..groan3.
+            sound_10 = n0,
+            win02 = laugh0,
+            sound_poop = groan0,
         };
 
         public void SetSoundNames(string[] soundNames) {

@@ -23,7 +23,7 @@ namespace BradaDex
             /// <summary>
             /// Must be called before Camera is used; the field defaults alone leave Camera null.
             /// </summary>
-            public void Setup(int width, int height, Vector4 clips, float fov, RenderTarget2D map, DepthStencilBuffer depthStencil)
+            public void Setup(int width, int height, Vector4 clips, float fov, RenderTarget2D map, DepthFormat depthStencil)
             {
                 Width = width;
                 Height = height;
@@ -52,7 +52,10 @@ namespace BradaDex
             public float FOV = 30;
 
             public RenderTarget2D Map;
-            public DepthStencilBuffer DepthStencil;
+            /// <summary>
+            /// The format of the depth buffer the map owns.
+            /// </summary>
+            public DepthFormat DepthStencil;
 
             public Camera Camera;
         }
