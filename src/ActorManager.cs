@@ -233,8 +233,7 @@ namespace BradaDex
         /// <summary>
         /// One description per type, worked out from the type's name: a model name uses that
         /// model, a number word its number model, a texture name a camera-facing billboard, and a
-        /// food name in underscores falls like the plain food. Falling food comes after the food
-        /// it copies in the list.
+        /// food name in underscores falls like the plain food.
         /// </summary>
         public void CreateActorDescriptions()
         {
@@ -255,8 +254,8 @@ namespace BradaDex
                 }
                 else if (name.StartsWith("_"))
                 {
-                    desc = mActorDescriptions[(int)Enum.Parse(typeof(ActorType), desc.mName)].Clone();
-                    desc.mMoveType = Actor.MoveType.FlipFall;
+                    // Falling food, below.
+                    continue;
                 }
                 else if (i == (int)ActorType.cube)
                 {
@@ -295,6 +294,16 @@ namespace BradaDex
                 }
 
                 mActorDescriptions[i] = desc;
+            }
+
+            // Falling food copies the plain food, which may come later in the list.
+            for (int i = 0; i < mActorDescriptions.Length; i++)
+            {
+                if (mActorDescriptions[i] == null)
+                {
+                    mActorDescriptions[i] = mActorDescriptions[(int)Enum.Parse(typeof(ActorType), mActorNames[i].Trim('_'))].Clone();
+                    mActorDescriptions[i].mMoveType = Actor.MoveType.FlipFall;
+                }
             }
         }
 
