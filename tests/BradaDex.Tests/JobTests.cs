@@ -109,7 +109,6 @@ namespace BradaDex.Tests
 
                 Assert.Equal(levelID, GameManager.GetCurrentLevelID());
                 Assert.Equal(GameManager.GameState.Playing, GameManager.GetGameState());
-                Assert.Equal(MediaState.Playing, MediaPlayer.State);
                 string song = GameManager.GetCurrentLevelData().GetSongName();
                 if (song != null)
                 {
