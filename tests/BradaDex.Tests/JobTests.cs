@@ -184,8 +184,10 @@ namespace BradaDex.Tests
         public void PickingUpTheBigCubeEndsMegaPoops()
         {
             mGame.Load(LevelID.MegaPoops);
+            Actor cube = ActorManager.GetActorManager().GetActors(ModelManager.ModelType.customBeveledCube).Find(a => a.mTag != 0);
+            Assert.False(mGame.Player().CanPickup(cube));
             mGame.Player().ForceSetMass(1e12f);
-            PickUp(ActorManager.GetActorManager().GetActors(ModelManager.ModelType.customBeveledCube).Find(a => a.mTag != 0));
+            PickUp(cube);
             mGame.Frame();
 
             Assert.Equal(GameManager.GameState.Complete, GameManager.GetGameState());
