@@ -73,7 +73,8 @@ namespace BradaDex.Tests
             Vector3 start = player.GetPosition();
 
             mGame.Frames(30, Keys.Up);
-            Assert.True(player.GetPosition().Z < start.Z - 10);
+            float roll = start.Z - player.GetPosition().Z;
+            Assert.True(roll > 10);
 
             float yaw = GameManager.GetCamera().GetYaw();
             mGame.Frames(20, Keys.L);
@@ -86,6 +87,11 @@ namespace BradaDex.Tests
             TextureManager.TextureType skin = player.GetTextureType();
             mGame.Frame(Keys.Y);
             Assert.NotEqual(skin, player.GetTextureType());
+
+            // Holding X dashes: the same roll goes further.
+            mGame.Load(LevelID.Selection);
+            mGame.Frames(30, Keys.Up, Keys.X);
+            Assert.True(start.Z - mGame.Player().GetPosition().Z > roll);
         }
 
         [Fact]
