@@ -188,6 +188,9 @@ namespace BradaDex
         // Number words use the number models and sounds n0..n10.
         private static string[] sNumberNames = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine", "ten" };
 
+        // Units a second that people and animals walk.
+        private const float WALK_SPEED = 50;
+
         // A name holding one of these words is a person or an animal, and walks.
         private static string[] sWalkerWords = { "ariel", "bear", "bird", "ballerina", "butterfly", "cat", "cousin", "crab", "dog", "doll", "ear", "family", "fish", "girl", "goldilocks", "jaguar", "june", "king", "mermaid", "owl", "prince", "princess", "rider", "scuttle", "turkey" };
 
@@ -284,6 +287,7 @@ namespace BradaDex
                     if (Array.IndexOf(sWalkerWords, word) >= 0)
                     {
                         desc.mMoveType = Actor.MoveType.WalkRandom;
+                        desc.mSpeed = WALK_SPEED;
                     }
                     int sound = Array.IndexOf(sSoundWords, word);
                     if (sound >= 0)
