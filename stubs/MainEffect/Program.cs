@@ -102,7 +102,7 @@ void main()
     float a = ps_uniforms_vec4[0].a;
     vec3 n = normalize(vNormal);
     float diffuse = max(dot(n, normalize(ps_uniforms_vec4[1].xyz - vWorldPos)), 0.0);
-    float light = 0.4 + 0.6 * diffuse;
+    float light = 0.55 + 0.45 * diffuse;
     float specular = ps_uniforms_vec4[2].x * pow(diffuse, 24.0);
 #if MODE == 1
     rgb = vec3(dot(rgb * light, vec3(0.3, 0.59, 0.11)));
