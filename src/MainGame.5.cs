@@ -474,6 +474,8 @@ namespace BradaDex
             mMainEffectView.SetValue(mCamera.mViewMatrix);
             mMainEffectProjection.SetValue(mCamera.mProjectionMatrix);
             mMainEffectLightPosition.SetValue(GameManager.GetCurrentLevelData().GetLightPosition());
+            mMainEffectEnvironmentMap.SetValue(mTextureManager.mCubeMap);
+            mMainEffectNormalMap.SetValue(mTextureManager.mNormalMap);
 
             device.DepthStencilState = DepthStencilState.Default;
             device.BlendState = BlendState.Opaque;
