@@ -611,7 +611,7 @@ namespace BradaDex
 
             if (Globals.gDebugMode)
             {
-                mSpriteBatch.Begin();
+                mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 mSpriteBatch.DrawString(
                     mHudFont,
                     "Intersection Tests: " + Globals.gDebugIntersectionTestCount,
@@ -634,7 +634,7 @@ namespace BradaDex
                 mMessageColorShadow.A = mMessageColor.A; 
                 Vector2 messageSize = mHudFont.MeasureString(mMessage);
 
-                mSpriteBatch.Begin();
+                mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 // The shadow is drawn one pixel down and right, before the text, so it sits
                 // underneath it.
                 mSpriteBatch.DrawString(mHudFont, mMessage, new Vector2((messageX + 1) - messageSize.X * 0.5f, (messageY + 1)), mMessageColorShadow);
@@ -658,7 +658,7 @@ namespace BradaDex
             Texture2D skyPlane = mTextureManager.mTextures[(int)GameManager.GetCurrentLevelData().GetSkyPlaneTexture()];
             Rectangle fullScreenRectangle = new Rectangle(0, 0, Globals.gScreenWidth, Globals.gScreenHeight);
 
-            mSpriteBatch.Begin();
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(skyPlane, fullScreenRectangle, Color.White);
             mSpriteBatch.End();
         }
@@ -668,7 +668,7 @@ namespace BradaDex
             int drawSize = 256;
             Rectangle fullScreenRectangle = new Rectangle(drawSize, drawSize, drawSize, drawSize);
 
-            mSpriteBatch.Begin();
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(TextureManager.sDepthMap, fullScreenRectangle, Color.White);
             mSpriteBatch.End();
         }
@@ -678,7 +678,7 @@ namespace BradaDex
             int drawSize = 256;
             Rectangle fullScreenRectangle = new Rectangle(0, drawSize, drawSize, drawSize);
 
-            mSpriteBatch.Begin();
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(TextureManager.sBroadShadowMap.Map, fullScreenRectangle, Color.White);
             mSpriteBatch.End();
         }
@@ -692,7 +692,7 @@ namespace BradaDex
 
             if (hasFade || underWater)
             {
-                mSpriteBatch.Begin();
+                mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 // The underwater tint is drawn before the fade, so a fade to a colour covers the
                 // tint as well.
@@ -731,7 +731,7 @@ namespace BradaDex
             {
                 Vector2 messageSize = mHudFont.MeasureString(message);
 
-                mSpriteBatch.Begin();
+                mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 mSpriteBatch.DrawString(mHudFont, message, new Vector2((messageX + 1) - messageSize.X * 0.5f, (messageY + 1)), mMessageColorShadow);
                 mSpriteBatch.DrawString(mHudFont, message, new Vector2(messageX - messageSize.X * 0.5f, (messageY)), mMessageColor);
                 mSpriteBatch.End();
@@ -750,7 +750,7 @@ namespace BradaDex
             {
                 Vector2 messageSize = mHudFont.MeasureString(message);
 
-                mSpriteBatch.Begin();
+                mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 mSpriteBatch.DrawString(mHudFont, message, new Vector2((messageX + 1) - messageSize.X * 0.5f, (messageY + 1)), mMessageColorShadow);
                 mSpriteBatch.DrawString(mHudFont, message, new Vector2(messageX - messageSize.X * 0.5f, (messageY)), mMessageColor);
                 mSpriteBatch.End();
@@ -762,7 +762,7 @@ namespace BradaDex
             Rectangle fullScreenRectangle = new Rectangle(0, 0, Globals.gScreenWidth, Globals.gScreenHeight);
             // The end screen fades in with mFadeAlpha.
             Color fadeColor = new Color(Color.White, mFadeAlpha);
-            mSpriteBatch.Begin();
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(Globals.gTextureManager.mTextures[(int)GameManager.GetEndScreenImage()], fullScreenRectangle, fadeColor);
             mSpriteBatch.End();
         }
@@ -818,7 +818,7 @@ namespace BradaDex
                     }
                 }
 
-                mSpriteBatch.Begin();
+                mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 mSpriteBatch.DrawString(mHudFont, message, new Vector2(textX + 1, textY + 1), mMessageColorShadow);
                 mSpriteBatch.DrawString(mHudFont, message, new Vector2(textX, textY), mMessageColor);
 
@@ -877,7 +877,7 @@ namespace BradaDex
 
             int remScore = score;
 
-            mSpriteBatch.Begin();
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             while (numTensPlaces > 0)
             {
@@ -918,7 +918,7 @@ namespace BradaDex
 
             Rectangle destRect = new Rectangle(x, y, w, h);
 
-            mSpriteBatch.Begin();
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             mSpriteBatch.Draw(mTextureManager.mTextures[(int)TextureManager.TextureType.text_0 + minutes], destRect, Color.White);
             destRect.X += w;

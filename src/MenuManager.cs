@@ -22,7 +22,7 @@ namespace BradaDex
             Rectangle destinationRectangle = new Rectangle(0, 0, Globals.gScreenWidth, Globals.gScreenHeight);
             Color tintColor = new Color(Color.Magenta, 0.7f);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(Globals.gTextureManager.mTextures[(int)mBGImage], destinationRectangle, tintColor);
             spriteBatch.End();
             
@@ -69,7 +69,7 @@ namespace BradaDex
             // Drawn almost opaque white, so the image keeps its own colours.
             Color tintColor = new Color(Color.White, 0.9f);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(Globals.gTextureManager.mTextures[(int)mBGImage], destinationRectangle, tintColor);
             spriteBatch.End();
 
@@ -114,7 +114,7 @@ namespace BradaDex
             Rectangle destinationRectangle = new Rectangle(0, 0, Globals.gScreenWidth, Globals.gScreenHeight);
             Color tintColor = Color.White;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(Globals.gTextureManager.mTextures[(int)mBGImage], destinationRectangle, tintColor);
             spriteBatch.End();
 

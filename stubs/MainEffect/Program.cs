@@ -98,7 +98,7 @@ varying vec2 vTex;
 void main()
 {
     vec4 t = texture2D(ps_s0, vTex);
-    vec3 rgb = t.rgb / max(t.a, 0.01) * ps_uniforms_vec4[0].rgb;
+    vec3 rgb = t.rgb * ps_uniforms_vec4[0].rgb;
     float a = ps_uniforms_vec4[0].a;
     vec3 n = normalize(vNormal);
     float diffuse = max(dot(n, normalize(ps_uniforms_vec4[1].xyz - vWorldPos)), 0.0);
