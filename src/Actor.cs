@@ -1276,9 +1276,11 @@ namespace BradaDex
                     continue;
 
                 mScale = stickyScale;
+                MarkTransformsAsDirty();
                 if (this == Actor.Intersects(this, child, false))
                 {
                     mScale = oldScale;
+                    MarkTransformsAsDirty();
                     if (IsInside(this, child))
                     {
                         child.SetSticky(false);
@@ -1294,6 +1296,7 @@ namespace BradaDex
             }
 
             mScale = oldScale;
+            MarkTransformsAsDirty();
         }
 
         public void SetSticky(bool value)

@@ -47,6 +47,24 @@ namespace BradaDex.Tests
         }
 
         [Fact]
+        public void AChildWithinHalfAgainTheGrownBallStaysSticky()
+        {
+            mGame.Load(LevelID.Letters);
+            Actor player = mGame.Player();
+            Actor light = Find(ModelManager.ModelType.a, 1f);
+            // The ball's sphere is read, and so cached, this frame before the item is taken.
+            float radius = player.GetTransformedBoundingSphere().Radius;
+            float halfWidth = ModelManager.GetModelManager().GetModel(ModelManager.ModelType.a).mBoundingBox.Max.X;
+
+            // The item's near side lies a fifth of a radius beyond the ball.
+            light.Move(player.GetPosition() + new Vector3(1.2f * radius + halfWidth, 0, 0));
+            light.MarkTransformsAsDirty();
+            light.SetTransformParent(player);
+
+            Assert.True(light.IsSticky());
+        }
+
+        [Fact]
         public void ALevelThatIgnoresMassPicksUpAnything()
         {
             mGame.Load(LevelID.Letters);
