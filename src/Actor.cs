@@ -1706,7 +1706,7 @@ namespace BradaDex
             if (mTransformedBoundingBoxIsDirty)
             {
                 Vector3 center = (mBoundingBox.Max + mBoundingBox.Min) * .5f;
-                Vector3 shift = Vector3.Transform(center, GetWorldTransform()) - center;
+                Vector3 shift = Vector3.Transform(center, GetWorldTransform()) - center * mScale;
                 mTransformedBoundingBox.Max = mBoundingBox.Max * mScale + shift;
                 mTransformedBoundingBox.Min = mBoundingBox.Min * mScale + shift;
                 mTransformedBoundingBoxIsDirty = false;
