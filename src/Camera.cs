@@ -68,7 +68,7 @@ namespace BradaDex
 
         public Vector3 GetRight()
         {
-            Vector3 right = Vector3.Cross(GetForward(), Vector3.Up);
+            Vector3 right = Vector3.Cross(Vector3.Up, GetForward());
 
             return right;
 

@@ -62,7 +62,7 @@ namespace BradaDex
                         // This maps the stick onto the camera's ground axes so that "up" always
                         // means away from the camera. The result is normalised, and magnitude
                         // comes only from varMoveDir.
-                        moveDir = (camForward * moveDir.Z - camRight * moveDir.X);
+                        moveDir = (camForward * moveDir.Z + camRight * moveDir.X);
 
                         moveDir.Normalize();
                     }

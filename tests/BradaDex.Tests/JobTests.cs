@@ -92,6 +92,12 @@ namespace BradaDex.Tests
             mGame.Load(LevelID.Selection);
             mGame.Frames(30, Keys.Up, Keys.X);
             Assert.True(start.Z - mGame.Player().GetPosition().Z > roll);
+
+            // Right rolls the ball toward the camera's right.
+            mGame.Load(LevelID.Selection);
+            Vector3 right = GameManager.GetCamera().GetRight();
+            mGame.Frames(30, Keys.Right);
+            Assert.True(Vector3.Dot(mGame.Player().GetPosition() - start, right) > 10);
         }
 
         [Fact]
