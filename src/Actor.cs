@@ -278,6 +278,7 @@ namespace BradaDex
             Setup(actor.mFlags, actor.GetModelType(), actor.mTextureType, actor.mControlType, actor.GetPosition(), Vector3.Zero, actor.mScale, Vector3.One, actor.mMaxSpeed, actor.mIsCollidable, 1, actor.mName, actor.mCustomModel, actor.mMaterial, actor.mColor);
             mModelScaleMatrix = actor.mModelScaleMatrix;
             mRotationMatrix = actor.mRotationMatrix;
+            CreateWorldMatrix(GetPosition());
 
             mSoundID = actor.mSoundID;
             mSoundCount = actor.mSoundCount;

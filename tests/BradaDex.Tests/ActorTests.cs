@@ -65,6 +65,19 @@ namespace BradaDex.Tests
         }
 
         [Fact]
+        public void ACopyOfATurnedActorIsTurnedAsItIs()
+        {
+            mGame.Load(LevelID.Letters);
+            Actor letter = Find(ModelManager.ModelType.a, 1f);
+            letter.SetRotation(1, 0, 0);
+
+            Actor copy = Actor.GetNewActor();
+            copy.Setup(letter);
+
+            Assert.Equal(letter.GetWorldTransform(), copy.GetWorldTransform());
+        }
+
+        [Fact]
         public void ALevelThatIgnoresMassPicksUpAnything()
         {
             mGame.Load(LevelID.Letters);
