@@ -107,9 +107,9 @@ namespace BradaDex
 
         public void Update(double dt)
         {
-            if (InterpType.None == mInterpType)
+            if (InterpType.None == mInterpType && mFOVBoost == 0 && mFOVBoostTarget == 0)
             {
-                // While interpolation is None the field-of-view boost is not advanced either.
+                // With interpolation None and no field-of-view boost there is nothing to advance.
                 return;
             }
 

@@ -93,6 +93,14 @@ namespace BradaDex.Tests
             mGame.Frames(30, Keys.Up, Keys.X);
             Assert.True(start.Z - mGame.Player().GetPosition().Z > roll);
 
+            // The dash's wider view also comes on a camera that snapped to its view.
+            Camera camera = new Camera(1, 1, 1, 100);
+            Matrix projection = camera.mProjectionMatrix;
+            camera.BoostFov(.5f);
+            camera.Update(1);
+            camera.Update(1);
+            Assert.NotEqual(projection, camera.mProjectionMatrix);
+
             // Right rolls the ball toward the camera's right.
             mGame.Load(LevelID.Selection);
             Vector3 right = GameManager.GetCamera().GetRight();
