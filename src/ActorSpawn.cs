@@ -50,10 +50,9 @@ namespace BradaDex
             }
             mTimeSinceSpawn += dt;
             
-            // Catches up after a long frame by spawning several actors; a zero or negative
-            // interval never ends this loop. The limit is not rechecked inside, so a catch-up can
-            // exceed mMaxCount.
-            while (mTimeSinceSpawn > mSpawnInterval)
+            // Catches up after a long frame by spawning several actors, up to mMaxCount; a zero
+            // or negative interval on an unlimited spawn never ends this loop.
+            while (mTimeSinceSpawn > mSpawnInterval && (mMaxCount == NO_MAX_COUNT || mCount < mMaxCount))
             {
                 mTimeSinceSpawn -= mSpawnInterval;
 
