@@ -696,7 +696,7 @@ namespace BradaDex
             // Z starts at zero and is pushed back by index % 3, so consecutive levels stagger into
             // three rows. Slots 0, 3 and 6 share the front row, and slots 1, 4 and 7 share the
             // next one.
-            toReturn.Z -= stageDepth * MEDIA_PLAYER_VOLUME * (index % 3.0f);
+            toReturn.Z -= stageDepth * 0.2f * (index % 3.0f);
 
             // Randoms go at the end of a stack
             if (levelID == LevelID.Random)
