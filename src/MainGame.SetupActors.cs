@@ -229,15 +229,15 @@ namespace BradaDex
 
                         // Indices 0 to 25 are cast straight to actor types, so this relies on the
                         // first 26 ActorType members staying in their current enum order.
-                        Actor bob = mActorManager.AddActor(
+                        Actor letter = mActorManager.AddActor(
                                          (ActorManager.ActorType)actorIndex,
                                          pos,
                                          Vector3.Zero,
                                          scale);
 
-                        bob.SetMaterial(MaterialManager.MaterialID.Glass);
-                        bob.mColor = mColorList[RenroTro.GetRand(mColorList.Length)];
-                        bob.SetShininess(0.3f);
+                        letter.SetMaterial(MaterialManager.MaterialID.Glass);
+                        letter.mColor = mColorList[RenroTro.GetRand(mColorList.Length)];
+                        letter.SetShininess(0.3f);
                         currentActorCount++;
                     }
                 }
@@ -330,7 +330,7 @@ namespace BradaDex
 
                 AddGroundPlane(TextureManager.TextureType.white, Color.GhostWhite);
                 AddWalls(TextureManager.TextureType.white, mColorList);
-                int gapi = AddGeoActorsFromMap(MapManager.MapName.ThinBorder, GameManager.GetStageWidth(), 800f, GameManager.GetStageDepth(), TextureManager.TextureType.white, ModelManager.ModelType.customBeveledCube, mColorList);
+                int geoActorCount = AddGeoActorsFromMap(MapManager.MapName.ThinBorder, GameManager.GetStageWidth(), 800f, GameManager.GetStageDepth(), TextureManager.TextureType.white, ModelManager.ModelType.customBeveledCube, mColorList);
 
                 List<ActorManager.ActorType> shapeActors = new List<ActorManager.ActorType>();
                 shapeActors.Add(ActorManager.ActorType.circle);
@@ -345,7 +345,6 @@ namespace BradaDex
                     shapeActors.Add((ActorManager.ActorType)(93 + numberActorIndex));
                 }
 
-                Vector3 ghetto_zero_vector = new Vector3();
                 foreach (float scale in new float[] { 1.0f, 1.2f, 1.7f, 2.2f })
                 {
                     foreach (ActorManager.ActorType actorType in shapeActors)
@@ -353,14 +352,14 @@ namespace BradaDex
                         // Taking the index modulo the array length wraps it around, so the 16
                         // types × 4 scales = 64 placements never read past the end of positions.
                         Vector3 randPos = positions[currentActorCount % positions.Length];
-                        actor = mActorManager.AddActor(actorType, randPos, ghetto_zero_vector, scale);
+                        actor = mActorManager.AddActor(actorType, randPos, Vector3.Zero, scale);
                         actor.mColor = mColorList[RenroTro.GetRand(mColorList.Length)];
                         currentActorCount++;
                     }
                 }
                 // The geometry count returned by AddGeoActorsFromMap is added on top of the 64
                 // shapes and numbers.
-                currentActorCount += gapi;
+                currentActorCount += geoActorCount;
             }
             else if (LevelID.BallsAndBoxes == mCurrentLevelID)
             {
@@ -472,51 +471,46 @@ namespace BradaDex
 
                 float size = 1.0f;
 
-                Vector3 nofoo = new Vector3();
                 int max = positions.Length;
 
 
-                for (int porking = 0; porking < positions.Length; porking++)
+                for (int i = 0; i < positions.Length; i++)
                 {
                     size = 1.0f;
 
                     // max / 4 uses integer division, so the thresholds depend on the array length.
                     // For example, with 100 entries: indices above 75 get size 4, above 50 get
                     // 2.5, above 25 get 1.65, and the rest stay at 1.
-                    if (porking > 3 * max / 4)
+                    if (i > 3 * max / 4)
                     {
                         size += 3f;
                     }
-                    else if (porking > 2 * max / 4)
+                    else if (i > 2 * max / 4)
                     {
                         size += 1.5f;
                     }
-                    else if (porking > max / 4)
+                    else if (i > max / 4)
                     {
                         size += 0.65f;
                     }
 
-                    Vector3 hurMyNips = Vector3.One;
-
-                    Vector3 theContainer = positions[porking];
-
                     // Indices 0, 3, 6 and so on become balls, and all others become beveled cubes.
-                    bool isBall = porking % 3 == 0;
+                    bool isBall = i % 3 == 0;
 
                     //create a box
                     Actor boxActor = Actor.GetNewActor();
                     if (isBall)
                     {
                         boxActor.Setup(Actor.ActorFlags.Default, ModelManager.ModelType.ball,
-                            TextureManager.TextureType.white, Actor.ControlType.System, theContainer,
-                                nofoo, size, hurMyNips /*scale*/, 100 /*mass*/, true /*drawShadow*/, 1f, "BALL",
+                            TextureManager.TextureType.white, Actor.ControlType.System, positions[i],
+                                Vector3.Zero, size, Vector3.One /*scale*/, 100 /*mass*/, true /*drawShadow*/, 1f, "BALL",
                                     null /*custom model*/, MaterialManager.MaterialID.Default, mColorList[RenroTro.GetRand(mColorList.Length)]);
                     }
                     else
                     {
                         boxActor.Setup(Actor.ActorFlags.Default, ModelManager.ModelType.customBeveledCube,
-                            TextureManager.TextureType.white, Actor.ControlType.System, theContainer,
-                                nofoo, 30f * size, hurMyNips /*scale*/, 100 /*mass*/, true /*drawShadow*/, 1f, "CUBE",
+                            TextureManager.TextureType.white, Actor.ControlType.System, positions[i],
+                                Vector3.Zero, 30f * size, Vector3.One /*scale*/, 100 /*mass*/, true /*drawShadow*/, 1f, "CUBE",
                                     CustomModel.GetBeveledCube(), MaterialManager.MaterialID.Default, mColorList[RenroTro.GetRand(mColorList.Length )]);
                     }
                     // Fixed keeps these items where they were placed instead of leaving them to
@@ -746,16 +740,10 @@ namespace BradaDex
                     // between 0.25 and 2.25.
                     float smallScale = RenroTro.GetRandZeroToOne() * 2 + .25f;
 
-                    Vector3 hurMyNips = Vector3.One;
-
-                    Vector3 theContainer = star_pos;
-
-                    Vector3 nofoo = new Vector3();
-
                     Actor starActor = Actor.GetNewActor();
                     starActor.Setup(Actor.ActorFlags.Default, ModelManager.ModelType.ball,
-                        TextureManager.TextureType.white, Actor.ControlType.System, theContainer,
-                            nofoo, smallScale, hurMyNips /*scale*/, 100 /*mass*/, true /*drawShadow*/, 1f, "STAR",
+                        TextureManager.TextureType.white, Actor.ControlType.System, star_pos,
+                            Vector3.Zero, smallScale, Vector3.One /*scale*/, 100 /*mass*/, true /*drawShadow*/, 1f, "STAR",
                                 null /*custom model*/, MaterialManager.MaterialID.Default, Color.White);
       
                     starActor.SetMoveType(Actor.MoveType.Fixed);
@@ -1010,12 +998,12 @@ namespace BradaDex
                 Vector3 startPos = new Vector3(0, 15f, 0);
                 Vector3 stageSize = new Vector3(GameManager.GetStageWidth(), 0, GameManager.GetStageDepth());
 
-                ActorManager.ActorType[] twin_actors = new ActorManager.ActorType[]
+                ActorManager.ActorType[] spawnTypes = new ActorManager.ActorType[]
                 {
                     ActorManager.ActorType.cube
                 };
 
-                foreach (ActorManager.ActorType atype in twin_actors)
+                foreach (ActorManager.ActorType atype in spawnTypes)
                 {
                     ActorSpawn spawn = new ActorSpawn();
                     spawn.Setup(startPos, atype, 0.1f, stageSize, 170);
@@ -1034,7 +1022,7 @@ namespace BradaDex
                 Vector3 startPos = new Vector3(0, 700, 0);
                 Vector3 stageSize = new Vector3(GameManager.GetStageWidth(), 200, GameManager.GetStageDepth());
 
-                ActorManager.ActorType[] twin_actors = new ActorManager.ActorType[]
+                ActorManager.ActorType[] spawnTypes = new ActorManager.ActorType[]
                 {
                     ActorManager.ActorType.june,
                     ActorManager.ActorType.legless_purple_cousin,
@@ -1042,7 +1030,7 @@ namespace BradaDex
                     ActorManager.ActorType.twin_prince
                 };
 
-                foreach (ActorManager.ActorType atype in twin_actors)
+                foreach (ActorManager.ActorType atype in spawnTypes)
                 {
                     ActorSpawn spawn = new ActorSpawn();
                     spawn.Setup(startPos, atype, 0.5f, stageSize, 40);
@@ -1065,12 +1053,12 @@ namespace BradaDex
                 Vector3 startPos = new Vector3(0, 450, 0);
                 Vector3 stageSize = new Vector3(GameManager.GetStageWidth(), 450, GameManager.GetStageDepth());
 
-                ActorManager.ActorType[] twin_actors = new ActorManager.ActorType[]
+                ActorManager.ActorType[] spawnTypes = new ActorManager.ActorType[]
                 {
                     ActorManager.ActorType.z
                 };
 
-                foreach (ActorManager.ActorType atype in twin_actors)
+                foreach (ActorManager.ActorType atype in spawnTypes)
                 {
                     ActorSpawn spawn = new ActorSpawn();
                     spawn.Setup(startPos, atype, 0.5f, stageSize, 100);
@@ -1160,8 +1148,8 @@ namespace BradaDex
 
                 GameManager.GetCurrentLevelData().SetWaterLevel(0f);
                 // The water level is set to a value from 50 to 200 only when this flag is set.
-                bool actorIsInWater = RenroTro.GetRandZeroToOne() > 0.8f;
-                if (actorIsInWater)
+                bool hasWater = RenroTro.GetRandZeroToOne() > 0.8f;
+                if (hasWater)
                 {
                     GameManager.GetCurrentLevelData().SetWaterLevel(50f + RenroTro.GetRandZeroToOne() * 150f);
                 }
@@ -1178,7 +1166,7 @@ namespace BradaDex
                 // Render Style Override
                 GameManager.GetCurrentLevelData().SetOverrideRenderStyle(MaterialManager.MaterialID.None);
                 // Grayscale is never chosen for a level that has water.
-                if ((RenroTro.GetRandZeroToOne() > 0.8f) && !actorIsInWater)
+                if ((RenroTro.GetRandZeroToOne() > 0.8f) && !hasWater)
                 {
                     GameManager.GetCurrentLevelData().SetOverrideRenderStyle(MaterialManager.MaterialID.GrayScale);
                 }
