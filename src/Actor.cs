@@ -1612,13 +1612,13 @@ namespace BradaDex
 
             BoundingSphere bsphereThis = actor1.GetTransformedBoundingSphere();
 
-            bool testAGainstOtherBBox = (actor2.mCollisionType == CollisionType.AxisBox);
+            bool testAgainstOtherBBox = (actor2.mCollisionType == CollisionType.AxisBox);
             // A box that belongs to some other parent is tested as a sphere instead, since its
             // axis-aligned box does not follow its parent's rotation.
             if (actor2.GetTransformParent() != actor1 && actor2.GetTransformParent() != null)
-                testAGainstOtherBBox = false; // child of another actor, so skip test
+                testAgainstOtherBBox = false; // child of another actor, so skip test
 
-            if (testAGainstOtherBBox)
+            if (testAgainstOtherBBox)
             {
                 BoundingBox otherBBox = actor2.GetTransformedBoundingBox();
                 if (bsphereThis.Intersects(otherBBox))

@@ -14,11 +14,11 @@ namespace BradaDex
             {
                 mPosition = position;
                 mNormal = normal;
-                mTexutre = texture;
+                mTexture = texture;
             }
             public Vector3 mPosition;
             public Vector3 mNormal;
-            public Vector2 mTexutre;
+            public Vector2 mTexture;
 
             /// <summary>
             /// 3 + 3 + 2 floats = 32 bytes. This is the stride used for the buffer size and for

@@ -167,38 +167,38 @@ namespace BradaDex
         /// </summary>
         public bool ClampPosition(ref Vector3 position)
         {
-            bool okayPosition = false;
+            bool clamped = false;
             if (position.X > mMaxActorBound.X)
             {
-                okayPosition = true;
+                clamped = true;
                 position.X = mMaxActorBound.X;
             }
             if (position.Y > mMaxActorBound.Y)
             {
-                okayPosition = true;
+                clamped = true;
                 position.Y = mMaxActorBound.Y;
             }
             if (position.Z > mMaxActorBound.Z)
             {
-                okayPosition = true;
+                clamped = true;
                 position.Z = mMaxActorBound.Z;
             }
             if (position.X < mMinActorBound.X)
             {
-                okayPosition = true;
+                clamped = true;
                 position.X = mMinActorBound.X;
             }
             if (position.Y < mMinActorBound.Y)
             {
-                okayPosition = true;
+                clamped = true;
                 position.Y = mMinActorBound.Y;
             }
             if (position.Z < mMinActorBound.Z)
             {
-                okayPosition = true;
+                clamped = true;
                 position.Z = mMinActorBound.Z;
             }
-            return okayPosition;
+            return clamped;
         }
 
         /// <summary>

@@ -95,19 +95,19 @@ namespace BradaDex
                                 
                                 actor.StartSquashAnim(Actor.SquashAnim.Poop);
 
-                                float poopmul = 0.03f;
+                                float poopSizeGain = 0.03f;
                                 // Each ball already dropped makes the next one 3% larger relative
                                 // to the base size of 0.95. After 10 balls the size is 0.95 * (1 +
                                 // 0.3) = 1.235. The size is read before PoopBall so the current
                                 // ball uses the count before it.
-                                float poopzize = 0.95f * (1 + poopmul * GameManager.GetNumBallsPooped());
+                                float poopSize = 0.95f * (1 + poopSizeGain * GameManager.GetNumBallsPooped());
                                 
                                 GameManager.PoopBall();
 
                                 Vector3 poopPos = mActorManager.GetMainPlayerPosition();
                                 // The ball spawns at the main player's position and picks one of
                                 // the two star types at random.
-                                Actor ballActor = mActorManager.AddActor(RenroTro.GetRand(2) == 1 ? ActorManager.ActorType.star : ActorManager.ActorType.star2, poopPos, Vector3.Zero, poopzize);
+                                Actor ballActor = mActorManager.AddActor(RenroTro.GetRand(2) == 1 ? ActorManager.ActorType.star : ActorManager.ActorType.star2, poopPos, Vector3.Zero, poopSize);
 
                                 ballActor.SetSound((int)SoundManager.SoundType.sound_poop, 4);
                                 ballActor.mColor = GetRandomColor();
@@ -666,20 +666,20 @@ namespace BradaDex
         void DrawDepth()
         {
             int drawSize = 256;
-            Rectangle fullScreenRectangle = new Rectangle(drawSize, drawSize, drawSize, drawSize);
+            Rectangle destRect = new Rectangle(drawSize, drawSize, drawSize, drawSize);
 
             mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-            mSpriteBatch.Draw(TextureManager.sDepthMap, fullScreenRectangle, Color.White);
+            mSpriteBatch.Draw(TextureManager.sDepthMap, destRect, Color.White);
             mSpriteBatch.End();
         }
         
         void DrawShadowMap()
         {
             int drawSize = 256;
-            Rectangle fullScreenRectangle = new Rectangle(0, drawSize, drawSize, drawSize);
+            Rectangle destRect = new Rectangle(0, drawSize, drawSize, drawSize);
 
             mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-            mSpriteBatch.Draw(TextureManager.sBroadShadowMap.Map, fullScreenRectangle, Color.White);
+            mSpriteBatch.Draw(TextureManager.sBroadShadowMap.Map, destRect, Color.White);
             mSpriteBatch.End();
         }
 

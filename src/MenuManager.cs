@@ -147,7 +147,7 @@ namespace BradaDex
         public MenuManager() {
             // Registers this instance as the one GetMenuManager returns, replacing any earlier
             // one.
-            sActorManager = this;
+            sMenuManager = this;
         }
 
         public void Draw(SpriteBatch spriteBatch)
@@ -177,10 +177,10 @@ namespace BradaDex
             mCurrentMenu = menu;
         }
 
-        private static MenuManager sActorManager = null;
+        private static MenuManager sMenuManager = null;
         public static MenuManager GetMenuManager()
         {
-            return sActorManager;
+            return sMenuManager;
         }
     }
 
