@@ -648,8 +648,7 @@ namespace BradaDex
         /// </summary>
         static private float GetRadiusFromMass(float mass)
         {
-            double dub = (double)mass / 4.1887902047864;
-            return (float)(Math.Exp(Math.Log(dub) / 3));
+            return (float)(Math.Exp(Math.Log(mass / 4.1887902047864) / 3));
         }
 
         public void SetIsCollidable( bool value )

@@ -679,7 +679,6 @@ namespace BradaDex
             // The cast to int gives a zero-based index, so the level with value 1 sits in slot 0.
             // The index is kept as a float so that the modulo below is a float modulo.
             float index = (int)levelID - 1;
-            float floatIndex = (float)index;
 
             float stageWidth = GameManager.GetStageWidth();
             float stageDepth = GameManager.GetStageDepth();
@@ -687,7 +686,7 @@ namespace BradaDex
             // The index is spread over 14 steps, so slots 0 to 14 map to a fraction from 0 to 1.
             // For example, level value 1 gives 0, level value 8 gives 0.5, and level value 15
             // gives 1.0. Larger values go past 1 and land outside that span.
-            float percentage = floatIndex / 14.0f;
+            float percentage = index / 14.0f;
             Vector3 toReturn = new Vector3();
             // This sweeps X from -stageWidth to +stageWidth and then scales it to 40%. With a
             // stage width of 1000, slot 0 lands at X = -400, slot 7 at X = 0, and slot 14 at X =

@@ -215,7 +215,7 @@ namespace BradaDex
                     }
                 }
 
-                lRotationMatrix = Matrix.CreateFromAxisAngle(Axis, (float)PitchDelta);
+                lRotationMatrix = Matrix.CreateFromAxisAngle(Axis, PitchDelta);
                 newDir = Vector3.Transform(newDir, lRotationMatrix);
 
                 mCameraFromPosition = newDir * distToTarget + playerPosition;
@@ -358,7 +358,7 @@ namespace BradaDex
                         if (!actor.IsFree())
                         {
                             mMainEffectWorld.SetValue(actor.GetRenderTransform());
-                            mMainEffectTexture.SetValue((Texture2D)mTextureManager.mTextures[(int)actor.GetTextureType()]);
+                            mMainEffectTexture.SetValue(mTextureManager.mTextures[(int)actor.GetTextureType()]);
                             pass.Apply();
                             cModel.Draw();
                         }
@@ -371,7 +371,7 @@ namespace BradaDex
                         if (!actor.IsFree())
                         {
                             mMainEffectWorld.SetValue(actor.GetRenderTransform());
-                            mMainEffectTexture.SetValue((Texture2D)mTextureManager.mTextures[(int)actor.GetTextureType()]);
+                            mMainEffectTexture.SetValue(mTextureManager.mTextures[(int)actor.GetTextureType()]);
 
                             foreach (ModelMesh mesh in model.Meshes)
                             {

@@ -607,7 +607,7 @@ namespace BradaDex
 			mPreviewOccilate = MathHelper.Pi * 2 * (float)gameTime.TotalGameTime.TotalSeconds;
 
 			// The orthographic matrix is rebuilt each frame so it follows the current screen size.
-			mOrthoProjection = Matrix.CreateOrthographic((float)Globals.gScreenWidth, (float)Globals.gScreenHeight, 1, 10000);
+			mOrthoProjection = Matrix.CreateOrthographic(Globals.gScreenWidth, Globals.gScreenHeight, 1, 10000);
 			base.Update(gameTime);
         }
 

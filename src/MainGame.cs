@@ -274,7 +274,7 @@ namespace BradaDex
             // a level.
             mLevelDatas[(int)levelID] = new LevelData(GameManager.GameObjective.PickLevel, -1f, "Data/audio/technotrax");
             // Start points use values from 0 to 1 on each axis.
-            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(0.5f, (float)0.0f, (float)0.85f));
+            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(0.5f, 0.0f, 0.85f));
 
             mLevelDatas[(int)levelID].SetShowHUD(false);
             #endregion
@@ -497,7 +497,7 @@ namespace BradaDex
             MediaPlayer.Play(Content.Load<Song>(songName));
             // Volume is set on every play, so a song started while music is muted in
             // CycleAudioSettings comes back at 0.2.
-            MediaPlayer.Volume = (float)MEDIA_PLAYER_VOLUME;
+            MediaPlayer.Volume = MEDIA_PLAYER_VOLUME;
         }
 
         // stores the last second
@@ -518,7 +518,7 @@ namespace BradaDex
                 case 0:
                     // Music is muted only through MediaPlayer volume, and sound effects only
                     // through SoundManager, so each case sets both.
-                    MediaPlayer.Volume = (float)MEDIA_PLAYER_VOLUME;
+                    MediaPlayer.Volume = MEDIA_PLAYER_VOLUME;
                     this.mSoundManager.MuteSound(false);
                     this.PostMessage("Music and Sound On");
                     break;
@@ -528,7 +528,7 @@ namespace BradaDex
                     this.PostMessage("Sound Only");
                     break;
                 case 2:
-                    MediaPlayer.Volume = (float)MEDIA_PLAYER_VOLUME;
+                    MediaPlayer.Volume = MEDIA_PLAYER_VOLUME;
                     this.mSoundManager.MuteSound(true);
                     this.PostMessage("Music Only");
                     break;

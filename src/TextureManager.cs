@@ -32,8 +32,8 @@ namespace BradaDex
                 Map = map;
                 DepthStencil = depthStencil;
 
-                // Integer division would truncate, so both sides are cast; 512 by 512 gives 1.0.
-                float aspect = (float)width / (float)height;
+                // Integer division would truncate, so the width is cast; 512 by 512 gives 1.0.
+                float aspect = (float)width / height;
 
                 // FOV is kept in degrees but Camera expects radians; Clips.X and Clips.Y are the
                 // near and far planes, Z and W are unused here.
