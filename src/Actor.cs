@@ -782,9 +782,7 @@ namespace BradaDex
         {
             if (mSlowDown)
             {
-                float accelMod = mMaxSpeed * 2.0f;
-                
-                float slowDown = accelMod;
+                float slowDown = mMaxSpeed * 2.0f;
                 
                 if ( mInWater )
                 {
@@ -1057,8 +1055,7 @@ namespace BradaDex
             float rollOffset, groundOffset;
             UpdatePivotActor(out pivotChanged, out groundOffset, out rollOffset);
 
-            Vector3 desiredMove = new Vector3();
-            desiredMove = mDesiredMoveDirection;
+            Vector3 desiredMove = mDesiredMoveDirection;
 
             if (desiredMove.Length() > .01f)
             {
@@ -1101,8 +1098,7 @@ namespace BradaDex
             RenroTro.CleanUpRotationMatrix(ref mRotationMatrix);
             
             Vector3 shift = new Vector3(0, rollOffset, 0);
-            Vector3 tempShift = Vector3.Transform(shift, mat);
-            Vector3 newMove = tempShift;
+            Vector3 newMove = Vector3.Transform(shift, mat);
             newMove.Y = 0;
             float deltaMagExtra = newMove.Length();
             // While airborne the horizontal step keeps the length from the last grounded step, so

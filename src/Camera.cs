@@ -68,9 +68,7 @@ namespace BradaDex
 
         public Vector3 GetRight()
         {
-            Vector3 right = Vector3.Cross(Vector3.Up, GetForward());
-
-            return right;
+            return Vector3.Cross(Vector3.Up, GetForward());
 
         }
 

@@ -555,8 +555,7 @@ namespace BradaDex
                 // Skip the custom models - these will be potentially generated at runtime
                 if (!ModelManager.IsCustomModel((ModelManager.ModelType)i))
                 {                    
-                    Model model;
-                    model = Content.Load<Model>("Data/" + modelNames[i]);
+                    Model model = Content.Load<Model>("Data/" + modelNames[i]);
                     foreach (ModelMesh mesh in model.Meshes)
                     {
                         foreach (ModelMeshPart meshPart in mesh.MeshParts)

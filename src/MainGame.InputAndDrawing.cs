@@ -564,8 +564,6 @@ namespace BradaDex
         
         void DrawFinalComposite()
         {
-            Rectangle screenRect = new Rectangle(0, 0, Globals.gScreenWidth, Globals.gScreenHeight);
-
             CustomModel.GetFullScreenQuad().SetupForRender();
 
             mMainEffectDepthMap.SetValue(TextureManager.sDepthMap);
@@ -834,8 +832,6 @@ namespace BradaDex
 
         void DrawScore()
         {
-            Vector2 topLeft = new Vector2(sSafeRect.Left, sSafeRect.Top);
-
             int score = GameManager.PlayerProgress.GetCurrScore(mCurrentLevelID);
 
             // The score is right-aligned to the safe area by moving left one digit width per

@@ -58,15 +58,12 @@ namespace BradaDex
 		void AddMedals(Vector3 pos, LevelID levelID)
 		{
 			Vector3		medalPos = pos;
-			Color		color = BRONZE_COLOR;
 			float		scale = 1.5f;
 			float		shininess = 0.3f;
 			Color		blackMedalColor = new Color(0, 0, 0, 0.51f);
-			float		topScore = GameManager.PlayerProgress.GetTopScore(levelID);
 			bool		hasBronze = GameManager.PlayerProgress.GetHasBronze(levelID);
 			bool		hasSilver = GameManager.PlayerProgress.GetHasSilver(levelID);
 			bool		hasGold = GameManager.PlayerProgress.GetHasGold(levelID);
-			LevelData	levelData = mLevelDatas[(int)levelID];
 
 			// Markers are laid out at -50, 0 and +50 around pos: bronze, silver, gold. A medal not
 			// yet earned shows as a small translucent black disc.
@@ -297,7 +294,6 @@ namespace BradaDex
 			Actor		actor = null;
 			Vector3		rot = Vector3.Zero;
 			float		scale = 1f;
-			Vector3		spinRot = Vector3.One;
 			MaterialManager.MaterialID		materialID = MaterialManager.MaterialID.GrayScale;
 
 			// A top score of zero means the level has never been played; its group bounces with
@@ -348,8 +344,7 @@ namespace BradaDex
 			float			width = GameManager.GetStageWidth() * GameManager.GetBorderBoxScale();
 			float			depth = GameManager.GetStageDepth() * GameManager.GetBorderBoxScale();
 
-			Actor		actor = null;
-			actor = Actor.GetNewActor();
+			Actor		actor = Actor.GetNewActor();
 			// The ground is a box 1000 tall centred at y = -500, so its top face lies at y = 0.
 			actor.Setup(Actor.ActorFlags.CastsShadow,  ModelManager.ModelType.customBox,
 				textureType, Actor.ControlType.System, new Vector3(0, -500, 0),

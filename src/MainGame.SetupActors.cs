@@ -1216,8 +1216,7 @@ namespace BradaDex
                 {
                     // The actor type comes from a random integer cast to ActorType, so the first
                     // 161 enum members form the pool.
-                    int randInt = RenroTro.GetRand(161);
-                    ActorManager.ActorType aType = (ActorManager.ActorType)randInt;
+                    ActorManager.ActorType aType = (ActorManager.ActorType)RenroTro.GetRand(161);
 
                     // Ten sets of ten gives 100 random actors, and each set uses one type.
                     for (int spawn = 0; spawn < 10; spawn++)

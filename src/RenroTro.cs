@@ -38,8 +38,7 @@ namespace BradaDex
         public static int GetRand(int n)
         {
             // Next() is never negative, so the result is in [0, n); an n of zero throws.
-            int r = mRandom.Next() % n;
-            return r;
+            return mRandom.Next() % n;
         }
 
         public static string FixUpName(string name)
