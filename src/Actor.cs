@@ -165,7 +165,7 @@ namespace BradaDex
         public bool mCanSwim = true;
         public bool mFaceCamera = false;
 
-        public int mSoundID = 73;
+        public int mSoundID = (int)SoundManager.SoundType.pickup0;
         public int mSoundCount = 4;
 
         private float mShininess = .5f;
@@ -1357,7 +1357,7 @@ namespace BradaDex
                     bboxOther = new BoundingBox(bsphereOther.Center - dims, bsphereOther.Center + dims);
                 }
 
-                float[] overlapTests = new float[6];
+                float[] overlapTests = new float[(int)Globals.CollisionDir.NUM_DIRECTIONS];
 
                 // Each entry is the overlap depth if the actor is pushed out on that side. Pushing
                 // up is a landing, so it triggers HitGround.
@@ -1433,7 +1433,7 @@ namespace BradaDex
                     {
                         BoundingBox bboxOther = actor.GetTransformedBoundingBox();
                         float radius = bsphereThis.Radius;
-                        float[] overlapTests = new float[6];
+                        float[] overlapTests = new float[(int)Globals.CollisionDir.NUM_DIRECTIONS];
 
                         overlapTests[(int)Globals.CollisionDir.Y_POS] = bboxOther.Max.Y - (bsphereThis.Center.Y - radius);
                         overlapTests[(int)Globals.CollisionDir.Y_NEG] = bsphereThis.Center.Y + radius - bboxOther.Min.Y;

@@ -56,7 +56,7 @@ namespace BradaDex
         }
 
         private const float MESSAGE_SHOW_TIME = 2.0f;
-        private const float INV_MESSAGE_SHOW_TIME = 1.0f / 2.0f;
+        private const float INV_MESSAGE_SHOW_TIME = 1.0f / MESSAGE_SHOW_TIME;
         private static string sPickupMessage;
         private static float mMessageShowTime = 0.0f;
     }

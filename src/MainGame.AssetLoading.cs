@@ -640,7 +640,7 @@ namespace BradaDex
                 Actor.ControlType.Controller1, startingPoint, Vector3.Zero, 1.0f, Vector3.Zero, 
                 4 * MathHelper.Pi, true, 1.0f, "Player 1", null);
             toReturn.SetMaterial(MaterialManager.MaterialID.Glass);
-            toReturn.SetShininess(0.3f);
+            toReturn.SetShininess(Globals.DEFAULT_GLASS_SHININESS);
 
             // The camera starts 100 units along +Z and 200 units above the ball, looking at the
             // ball. The camera type None makes it snap there instead of easing in from where it

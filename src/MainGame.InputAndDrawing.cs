@@ -559,7 +559,7 @@ namespace BradaDex
             mMessage = message;
             // Messages show for 2 seconds. DrawMessage keeps them opaque for the first second and
             // fades them out over the last one.
-            mMessageTimeLeft = 2.0f;
+            mMessageTimeLeft = MESSAGE_HOLD_TIME;
         }
         
         void DrawFinalComposite()
@@ -967,7 +967,7 @@ namespace BradaDex
             int timeX = (sSafeRect.Left + sSafeRect.Right) / 2 - (int)(64*secAnimScale);
             int timeY = sSafeRect.Top;
 
-            DrawTime(secs, timeX, timeY, (int)(32*secAnimScale), (int)(64*secAnimScale));
+            DrawTime(secs, timeX, timeY, (int)(NUMBER_WIDTH*secAnimScale), (int)(NUMBER_HEIGHT*secAnimScale));
         }
 
         void DrawMedals()
@@ -1054,7 +1054,7 @@ namespace BradaDex
                 // The material and shininess are set only here and carry over to the silver and
                 // gold draws.
                 mMedalActor.SetMaterial(MaterialManager.MaterialID.Glass);
-                mMedalActor.SetShininess(0.3f);
+                mMedalActor.SetShininess(Globals.DEFAULT_GLASS_SHININESS);
                 mMedalActor.mColor = BRONZE_COLOR;
                 // The medals sit side by side and step back in depth, so each later one is drawn
                 // further away.

@@ -59,7 +59,7 @@ namespace BradaDex
 		{
 			Vector3		medalPos = pos;
 			float		scale = 1.5f;
-			float		shininess = 0.3f;
+			float		shininess = Globals.DEFAULT_GLASS_SHININESS;
 			Color		blackMedalColor = new Color(0, 0, 0, 0.51f);
 			bool		hasBronze = GameManager.PlayerProgress.GetHasBronze(levelID);
 			bool		hasSilver = GameManager.PlayerProgress.GetHasSilver(levelID);
@@ -107,7 +107,7 @@ namespace BradaDex
 			medalActor.SetMaterial(MaterialManager.MaterialID.Glass);
 			medalActor.SetMoveType(Actor.MoveType.SpinIdle);
 			medalActor.SetShininess(shininess);
-			medalActor.SetMaxSpeed(5f);
+			medalActor.SetMaxSpeed(MARKER_SPIN_SPEED);
 			medalActor.SetIsCollidable(false);
 			mActorManager.AddActor(medalActor);
 		}
@@ -348,7 +348,7 @@ namespace BradaDex
 			// The ground is a box 1000 tall centred at y = -500, so its top face lies at y = 0.
 			actor.Setup(Actor.ActorFlags.CastsShadow,  ModelManager.ModelType.customBox,
 				textureType, Actor.ControlType.System, new Vector3(0, -500, 0),
-				Vector3.Zero, 1, new Vector3(width, 1000f, depth), 0f, false,
+				Vector3.Zero, 1, new Vector3(width, Globals.GROUND_BOX_HEIGHT, depth), 0f, false,
 				1f, "Ground", CustomModel.GetBox());
 			actor.SetIsCollidable(false);
 			actor.SetMoveType(Actor.MoveType.Fixed);
@@ -602,7 +602,7 @@ namespace BradaDex
 			mPreviewOccilate = MathHelper.Pi * 2 * (float)gameTime.TotalGameTime.TotalSeconds;
 
 			// The orthographic matrix is rebuilt each frame so it follows the current screen size.
-			mOrthoProjection = Matrix.CreateOrthographic(Globals.gScreenWidth, Globals.gScreenHeight, 1, 10000);
+			mOrthoProjection = Matrix.CreateOrthographic(Globals.gScreenWidth, Globals.gScreenHeight, Globals.NEAR_CLIP, Globals.FAR_CLIP);
 			base.Update(gameTime);
         }
 

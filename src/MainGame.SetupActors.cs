@@ -217,7 +217,7 @@ namespace BradaDex
                 currentActorCount = 0;
                 for (int radiiState = 0; radiiState < 2; radiiState++)
                 {
-                    for (int actorIndex = 0; actorIndex <= 25; actorIndex++)
+                    for (int actorIndex = 0; actorIndex <= (int)ActorManager.ActorType.z; actorIndex++)
                     {
 
                         // Gives scale 1.0 on the first pass and 1.6 on the second.
@@ -237,7 +237,7 @@ namespace BradaDex
 
                         letter.SetMaterial(MaterialManager.MaterialID.Glass);
                         letter.mColor = mColorList[RenroTro.GetRand(mColorList.Length)];
-                        letter.SetShininess(0.3f);
+                        letter.SetShininess(Globals.DEFAULT_GLASS_SHININESS);
                         currentActorCount++;
                     }
                 }
@@ -340,9 +340,9 @@ namespace BradaDex
                 shapeActors.Add(ActorManager.ActorType.oval);
                 for (int numberActorIndex = 0; numberActorIndex <= 10; numberActorIndex++)
                 {
-                    // Adds eleven consecutive enum values starting at 93, so this depends on the
-                    // ActorType numbering and order staying unchanged.
-                    shapeActors.Add((ActorManager.ActorType)(93 + numberActorIndex));
+                    // Adds eleven consecutive enum values starting at zero, so this depends on
+                    // zero to ten staying in order in ActorType.
+                    shapeActors.Add(ActorManager.ActorType.zero + numberActorIndex);
                 }
 
                 foreach (float scale in new float[] { 1.0f, 1.2f, 1.7f, 2.2f })
@@ -1118,7 +1118,7 @@ namespace BradaDex
                 // Resets the level data on every random run so values from an earlier run do not
                 // carry over. When both overrides below fire, the last setter wins, but both use
                 // 2.5.
-                GameManager.GetCurrentLevelData().SetBorderBoxScale(1.2f);
+                GameManager.GetCurrentLevelData().SetBorderBoxScale(LevelData.DEFAULT_BORDER_SCALE);
                 // Roughly a 20% chance, assuming a uniform random value. It adds 100 poop balls
                 // and counts them.
                 if (RenroTro.GetRandZeroToOne() > 0.8f)
@@ -1214,9 +1214,9 @@ namespace BradaDex
                 // Random regular actors
                 for (int spawnSet = 0; spawnSet < 10; spawnSet++)
                 {
-                    // The actor type comes from a random integer cast to ActorType, so the first
-                    // 161 enum members form the pool.
-                    ActorManager.ActorType aType = (ActorManager.ActorType)RenroTro.GetRand(161);
+                    // The actor type comes from a random integer cast to ActorType, so every
+                    // member before Count is in the pool.
+                    ActorManager.ActorType aType = (ActorManager.ActorType)RenroTro.GetRand((int)ActorManager.ActorType.Count);
 
                     // Ten sets of ten gives 100 random actors, and each set uses one type.
                     for (int spawn = 0; spawn < 10; spawn++)

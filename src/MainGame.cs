@@ -164,8 +164,8 @@ namespace BradaDex
             // supplies the aspect ratio below.
             base.Initialize();
 
-            float nearPlane = 1.0f;
-            float farPlane = 10000.0f;
+            float nearPlane = Globals.NEAR_CLIP;
+            float farPlane = Globals.FAR_CLIP;
 
             // The viewport already reflects the 1280x720 back buffer chosen in
             // PrepareDeviceSettings.
