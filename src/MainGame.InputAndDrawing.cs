@@ -1043,11 +1043,10 @@ namespace BradaDex
                 goldPercent = 2;
             }
 
-            // The medal scale is multiplied by DEFAULT_SHADOW_STRENGTH, the same constant fed to
-            // the shader as the shadow strength.
-            bronzePercent *= DEFAULT_SHADOW_STRENGTH;
-            silverPercent *= DEFAULT_SHADOW_STRENGTH;
-            goldPercent *= DEFAULT_SHADOW_STRENGTH;
+            // The medals are drawn at three quarters of that scale.
+            bronzePercent *= 0.75f;
+            silverPercent *= 0.75f;
+            goldPercent *= 0.75f;
 
             if (percent >= 0)
             {

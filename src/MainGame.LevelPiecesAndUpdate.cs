@@ -47,10 +47,10 @@ namespace BradaDex
 				// sphere.
 				Vector3		p = pos + new Vector3(RenroTro.GetRandNegOneToOne(),
 						RenroTro.GetRandNegOneToOne(), RenroTro.GetRandNegOneToOne()) * radius;
-				// Each box's size and speed fall between the base value times MEDIA_PLAYER_VOLUME
-				// and that plus 0.8 of the base.
-				AddSpinningGlassBox(p, rot, (scale * MEDIA_PLAYER_VOLUME) + (scale * .8f * RenroTro.GetRandZeroToOne()),
-					(spinSpeed * MEDIA_PLAYER_VOLUME) + (spinSpeed * .8f * RenroTro.GetRandZeroToOne()), levelID);
+				// Each box's size and speed fall between 0.2 of the base value and that plus 0.8 of
+				// the base.
+				AddSpinningGlassBox(p, rot, (scale * .2f) + (scale * .8f * RenroTro.GetRandZeroToOne()),
+					(spinSpeed * .2f) + (spinSpeed * .8f * RenroTro.GetRandZeroToOne()), levelID);
 			}
 		}
 

@@ -1016,8 +1016,8 @@ namespace BradaDex
             {
                 AddWalls(TextureManager.TextureType.white, mColorList);
                 AddGroundPlane();
-                // Stage width and depth are scaled by DEFAULT_SHADOW_STRENGTH for this map only.
-                currentActorCount += AddGeoActorsFromMap(MapManager.MapName.LittleCousins1, GameManager.GetStageWidth()*DEFAULT_SHADOW_STRENGTH, 750.0f, GameManager.GetStageDepth()*DEFAULT_SHADOW_STRENGTH, TextureManager.TextureType.white, ModelManager.ModelType.customBeveledCube, mColorList);
+                // Stage width and depth are scaled to three quarters for this map only.
+                currentActorCount += AddGeoActorsFromMap(MapManager.MapName.LittleCousins1, GameManager.GetStageWidth()*0.75f, 750.0f, GameManager.GetStageDepth()*0.75f, TextureManager.TextureType.white, ModelManager.ModelType.customBeveledCube, mColorList);
 
                 Vector3 startPos = new Vector3(0, 700, 0);
                 Vector3 stageSize = new Vector3(GameManager.GetStageWidth(), 200, GameManager.GetStageDepth());
@@ -1227,8 +1227,8 @@ namespace BradaDex
                         // Randomly push the actor up off the ground
                         randomLocation.Y += (50f + 300f * RenroTro.GetRandZeroToOne());
 
-                        // Size is DEFAULT_SHADOW_STRENGTH plus up to 1.25.
-                        float randomSize = DEFAULT_SHADOW_STRENGTH + (1.25f * RenroTro.GetRandZeroToOne());
+                        // Size is 0.75 plus up to 1.25.
+                        float randomSize = 0.75f + (1.25f * RenroTro.GetRandZeroToOne());
 
                         Actor a = mActorManager.AddActor(aType, randomLocation, Vector3.Zero, randomSize);
 

@@ -294,8 +294,7 @@ namespace BradaDex
 
             mLevelDatas[(int)levelID] = new LevelData(GameManager.GameObjective.Matching, 120, "Data/audio/bouncy_bouncy");
             mLevelDatas[(int)levelID].SetBounds(new Vector3(800, 1000, 800), new Vector3(-800, 0, -800), 100);
-            // DEFAULT_SHADOW_STRENGTH is 0.75, so this start point's Z comes out as 0.75.
-            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(0.5f, 0.0f, (float)DEFAULT_SHADOW_STRENGTH));
+            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(0.5f, 0.0f, 0.75f));
             #endregion
 
             #region Level A
@@ -370,7 +369,7 @@ namespace BradaDex
             mLevelDatas[(int)levelID] = new LevelData(GameManager.GameObjective.GetTypeofItem, 120, "Data/audio/bouncy_bouncy");
             mLevelDatas[(int)levelID].SetBorderBoxScale(2.5f);
             mLevelDatas[(int)levelID].SetPoopBallCount(200);
-            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(.5f, 0.02f, (float)DEFAULT_SHADOW_STRENGTH));
+            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(.5f, 0.02f, 0.75f));
             #endregion
 
             #region Level J
@@ -385,7 +384,7 @@ namespace BradaDex
 
             mLevelDatas[(int)levelID] = new LevelData(GameManager.GameObjective.Timed, 180, "Data/audio/the_fat_bears");
             mLevelDatas[(int)levelID].SetBorderBoxScale(1.5f);
-            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(.5f, 0.02f, (float)DEFAULT_SHADOW_STRENGTH));
+            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(.5f, 0.02f, 0.75f));
             #endregion
 
             #region Level L
@@ -394,7 +393,7 @@ namespace BradaDex
             mLevelDatas[(int)levelID] = new LevelData(GameManager.GameObjective.Timed, 120, "Data/audio/flying");
             mLevelDatas[(int)levelID].SetBorderBoxScale(1.5f);
             mLevelDatas[(int)levelID].SetIgnoreMassForPickup(true);
-            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(.5f, 0.02f, (float)DEFAULT_SHADOW_STRENGTH));
+            mLevelDatas[(int)levelID].SetStartPoint(new Vector3(.5f, 0.02f, 0.75f));
             #endregion
 
             #region Level M
