@@ -83,7 +83,7 @@ namespace BradaDex
                 sEndScreenImage = (TextureManager.TextureType)sCurrWinScreen;
 
                 // Play a sound effect
-                SoundManager.GetSoundManager().Play((SoundManager.SoundType)((int)SoundManager.SoundType.win02 + RenroTro.GetRand(6)), 1.0f);
+                SoundManager.GetSoundManager().Play(SoundManager.SoundType.win02 + RenroTro.GetRand(6), 1.0f);
             }
             else if (GameState.GiveUp == gameState || GameState.Lost == gameState)
             {
