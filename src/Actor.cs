@@ -1823,16 +1823,16 @@ namespace BradaDex
             GameManager.GetCurrentLevelData().GetWidth();
 
             Vector3 v = GetPosition();
-            float randWalkSpeedMod = RenroTro.GetRandZeroToOne();
-            if (randWalkSpeedMod < 0 && randWalkSpeedMod > -.1f)
+            float randWalkRadiusMod = RenroTro.GetRandZeroToOne();
+            if (randWalkRadiusMod < 0 && randWalkRadiusMod > -.1f)
             {
-                randWalkSpeedMod = -.1f;
+                randWalkRadiusMod = -.1f;
             }
-            if (randWalkSpeedMod > 0 && randWalkSpeedMod < .1f)
+            if (randWalkRadiusMod > 0 && randWalkRadiusMod < .1f)
             {
-                randWalkSpeedMod = .1f;
+                randWalkRadiusMod = .1f;
             }
-            float randWalkRadius = MAX_WALK_DIST * randWalkSpeedMod;
+            float randWalkRadius = MAX_WALK_DIST * randWalkRadiusMod;
 
             mWalkingPath = new List<Vector3>();
             mWalkingPath.Add(v);
